@@ -5,11 +5,12 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 
 dotnet build comlanmenotelvonia.slnx
+PRELOAD=$(bash stubs/build-preload.sh)
 
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 log=$(mktemp)
 set +e
-MONO_IOMAP=all xvfb-run -a mono "$runner" tests/bin/Debug/net48/comlanmenotelvonia.Tests.dll "$@" | tee "$log"
+MONO_IOMAP=all LD_PRELOAD="$PRELOAD" xvfb-run -a mono "$runner" tests/bin/Debug/net48/comlanmenotelvonia.Tests.dll "$@" | tee "$log"
 status=${PIPESTATUS[0]}
 set -e
 # One plain closing line: N passed, N failed.

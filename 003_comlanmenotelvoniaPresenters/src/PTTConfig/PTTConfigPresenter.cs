@@ -277,16 +277,22 @@ namespace com.lanmeno.telvonia.Presenters.PTTConfig
         private async Task HandleConnectionFlow()
         {
             await ReadServerInfoAsync();
+            _confReadCount = 0;
             // Incoming notifications go into _valueBufferStream. The stream is recreated first so
             // data from an earlier session is not mixed in.
-            _view.BleView.ValueChanged += BleView_ReadConfiguration;
+            _view.BleView.ValueChanged += BtManager_ValueChanged;
             if (_valueBufferStream != null)
             {
                 _valueBufferStream.Dispose();
                 _valueBufferStream = null;
             }
             _valueBufferStream = new MemoryStream();
+            await _view.BleView.SubscribeForNotification(Guid.Parse(_chatServHandle), Guid.Parse(_charUuidRX));
             await _view.BleView.WriteByteAsync(Guid.Parse(_chatEnvHandle), Guid.Parse(_charClientEvent), ConfPacketStart);
+            _mainTimer.Interval = 500; //ms
+            _mainTimer.AutoReset = false;
+            _mainTimer.Elapsed += ConfigTimerFrameElapsedAsync;
+            _mainTimer.Start();
         }
         private async void BleView_ReadConfiguration(object sender, BTValueChangedEventArgs e)
         {

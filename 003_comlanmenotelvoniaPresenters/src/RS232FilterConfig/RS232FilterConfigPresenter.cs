@@ -2,7 +2,6 @@ using com.lanmeno.telvonia.ConfigModels.RS232Filter;
 using com.lanmeno.telvonia.Toolkit.Helpers;
 using com.lanmeno.telvonia.Views.Interfaces;
 using com.lanmeno.telvonia.Views.Interfaces.RS232Filter;
-using ConfigModels.RS232Filter;
 using System;
 using System.Data;
 using System.Linq;

@@ -1,7 +1,6 @@
 using com.lanmeno.telvonia.ConfigModels.USBFilter;
 using com.lanmeno.telvonia.Views.Interfaces;
 using com.lanmeno.telvonia.Views.Interfaces.USBFilter;
-using ConfigModels.USBFilter;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -9,7 +8,7 @@ using System.IO;
 using System.Net;
 using System.Threading.Tasks;
 using System.Timers;
-using Toolkit.Helpers;
+using com.lanmeno.telvonia.Toolkit.Helpers;
 
 namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
 {
