@@ -7,7 +7,7 @@ using com.lanmeno.telvonia.ConfigModels;
 namespace RS232FilterConfigApp
 {
     using com.lanmeno.telvonia.ConfigModels.RS232Filter;
-    using Toolkit.Helpers;
+    using com.lanmeno.telvonia.Toolkit.Helpers;
 
     public partial class CtrlSettings : UserControl
     {

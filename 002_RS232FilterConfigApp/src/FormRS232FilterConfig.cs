@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
 using ChannelCommands;
-using ConfigModels.RS232Filter;
 using RS232FilterConfigApp.Properties;
 using Toolkit.WinForms.Extensions;
 using com.lanmeno.telvonia.ConfigModels.RS232Filter;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO.Ports;
 using System.Windows.Forms;
@@ -20,6 +21,12 @@ namespace Views.WinForms
 
         string _productTitle;
         bool _closeConfirmed;
+
+        /// <summary>
+        /// Looks for boards plugged in or removed while the window is open.
+        /// </summary>
+        readonly Timer _portWatchTimer = new Timer { Interval = 1000 };
+        string[] _portNames = new string[0];
 
         #region Menu and tool strips
 
@@ -175,12 +182,33 @@ namespace Views.WinForms
 
             // The port list is read again each time it is opened, so newly plugged boards show up.
             toolStripComboBoxPort.DropDown += (s, e) => SerialPortRefreshEvent?.Invoke(this, EventArgs.Empty);
+
+            // A changed port list refreshes it too, so a port that disappears disconnects.
+            _portWatchTimer.Tick += (s, e) =>
+            {
+                var names = SerialPortNames;
+                if (new HashSet<string>(names).SetEquals(_portNames))
+                    return;
+
+                _portNames = names;
+                SerialPortRefreshEvent?.Invoke(this, EventArgs.Empty);
+            };
         }
 
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
+            _portNames = SerialPortNames;
             ViewLoaded?.Invoke(this, EventArgs.Empty);
+            _portWatchTimer.Start();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _portWatchTimer.Dispose();
+
+            base.Dispose(disposing);
         }
 
         /// <summary>
