@@ -11,8 +11,7 @@ using com.lanmeno.telvonia.ConfigModels.USBFilter;
 using com.lanmeno.telvonia.IO.NETFramework.USBCom;
 using com.lanmeno.telvonia.Views.Interfaces;
 using com.lanmeno.telvonia.Views.Interfaces.USBFilter;
-using ConfigModels.USBFilter;
-using Toolkit.Usbids;
+using com.lanmeno.telvonia.Toolkit.Usbids;
 using Toolkit.WinForms.Extensions;
 using USBFilterConfigApp.Properties;
 using Views.WinForms;
@@ -185,7 +184,7 @@ namespace USBFilterConfigApp
       };
     }
 
-    public void SetUsbIds(Toolkit.Usbids.UsbIds value)
+    public void SetUsbIds(com.lanmeno.telvonia.Toolkit.Usbids.UsbIds value)
     {
       ctrlBlackRulesEditor.SetUsbIds(value);
       ctrlWhiteRulesEditor.SetUsbIds(value);
