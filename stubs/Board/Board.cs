@@ -62,6 +62,7 @@ namespace com.lanmeno.telvonia.Stubs
             _handlers[(byte)MessageType.GetHwChannelData] = GetHwChannelData;
             _handlers[(byte)MessageType.GetChannelData] = GetChannelData;
             _handlers[(byte)MessageType.SetChannelData] = SetChannelData;
+            LoadSystemLog();
             AddRS232Handlers();
             AddUSBHandlers();
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading;
+using com.lanmeno.telvonia.ConfigModels;
 using com.lanmeno.telvonia.Presenters.RS232FilterConfig;
 using com.lanmeno.telvonia.Presenters.USBFilterConfig;
 using com.lanmeno.telvonia.Views.Interfaces;
@@ -82,8 +83,8 @@ namespace comlanmenotelvonia.Tests.Presenters
                 var usbView = UsbView();
                 usbView.Setup(v => v.GetSystemLog()).Returns(new[]
                 {
-                    new Usb.SystemLogData { LogType = 0, LogEvents = { new Usb.SystemLogEvent { EventDateTime = Older, EventId = 0x05 } } },
-                    new Usb.SystemLogData { LogType = 1, LogEvents = { new Usb.SystemLogEvent { EventDateTime = Newer, EventId = unknownId } } }
+                    new Usb.SystemLogData { LogType = 0, LogEvents = { new SystemLogEvent { EventDateTime = Older, EventId = 0x05 } } },
+                    new Usb.SystemLogData { LogType = 1, LogEvents = { new SystemLogEvent { EventDateTime = Newer, EventId = unknownId } } }
                 });
                 usbView.Raise(v => v.EventGetLogs += null, EventArgs.Empty);
                 view = usbView;
@@ -93,8 +94,8 @@ namespace comlanmenotelvonia.Tests.Presenters
                 var rsView = RsView();
                 rsView.Setup(v => v.GetSystemLog()).Returns(new[]
                 {
-                    new Rs.SystemLogData { LogType = 0, LogEvents = { new Rs.SystemLogEvent { EventDateTime = Older, EventId = 0x02 } } },
-                    new Rs.SystemLogData { LogType = 1, LogEvents = { new Rs.SystemLogEvent { EventDateTime = Newer, EventId = unknownId } } }
+                    new Rs.SystemLogData { LogType = 0, LogEvents = { new SystemLogEvent { EventDateTime = Older, EventId = 0x02 } } },
+                    new Rs.SystemLogData { LogType = 1, LogEvents = { new SystemLogEvent { EventDateTime = Newer, EventId = unknownId } } }
                 });
                 rsView.Raise(v => v.EventGetLogs += null, EventArgs.Empty);
                 view = rsView;

@@ -1,4 +1,4 @@
-namespace com.lanmeno.telvonia.ConfigModels.RS232Filter
+namespace com.lanmeno.telvonia.ConfigModels
 {
     /// <summary>
     /// Request for the system log, 3 bytes: LogType, StartedLogNumber (1-based), NumberOfLogs.

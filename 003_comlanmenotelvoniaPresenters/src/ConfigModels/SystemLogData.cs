@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-namespace com.lanmeno.telvonia.ConfigModels.RS232Filter
+namespace com.lanmeno.telvonia.ConfigModels
 {
     /// <summary>
     /// One reply with logged events of one type: LogType (1 byte), the number of events (1 byte,

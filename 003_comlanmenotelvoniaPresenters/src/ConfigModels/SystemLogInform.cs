@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace com.lanmeno.telvonia.ConfigModels.USBFilter
+namespace com.lanmeno.telvonia.ConfigModels
 {
     /// <summary>
     /// Counts of the logged events, 4 bytes: NumberOfCriticalLogs and NumberOfNonCriticalLogs,
