@@ -25,7 +25,7 @@ namespace RS232FilterConfigApp
             base.Dispose(disposing);
         }
 
-        #region Component Designer generated code
+        #region Layout
 
         /// <summary> 
         /// Required method for Designer support - do not modify 
