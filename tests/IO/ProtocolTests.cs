@@ -45,6 +45,8 @@ namespace comlanmenotelvonia.Tests.IO
             Assert.Throws<SerializationException>(() => new RawMessage(new byte[] { 0x55, 0x01, 0, 0, 0, 0, 0, 0 }));
             // 1025 bytes announced in the header.
             Assert.Throws<SerializationException>(() => new RawMessage(new byte[] { 0xAA, 0x01, 0, 0, 0, 0, 0x01, 0x04 }));
+            // 3 payload bytes announced, 1 sent.
+            Assert.Throws<EndOfStreamException>(() => new RawMessage(new byte[] { 0xAA, 0x01, 0, 0, 0, 0, 3, 0, 7 }));
             Assert.Throws<ArgumentException>(() => new RawMessage(0x01, new byte[1025]));
         }
 

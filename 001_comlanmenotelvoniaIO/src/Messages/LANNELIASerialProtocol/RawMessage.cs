@@ -56,9 +56,18 @@ namespace com.lanmeno.telvonia.IO.Messages.LANNELIASerialProtocol
             }
 
             Payload = new byte[_header.DataLength];
-            // The return value of Read is ignored; a short stream leaves trailing payload bytes as
-            // zero.
-            s.Read(Payload, 0, Payload.Length);
+            // A stream may return fewer bytes per Read; one that ends early is a truncated frame.
+            var read = 0;
+            while (read < Payload.Length)
+            {
+                var count = s.Read(Payload, read, Payload.Length - read);
+                if (count == 0)
+                {
+                    throw new EndOfStreamException("Frame payload is shorter than its header data length.");
+                }
+
+                read += count;
+            }
         }
 
         /// <summary>
