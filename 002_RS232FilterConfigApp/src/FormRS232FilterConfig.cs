@@ -343,11 +343,11 @@ namespace RS232FilterConfigApp
 
             for (var i = 0; i < nRetry; i++)
             {
-                // Any failed read returns here with the wait indicator still on; only the full
-                // 32-read path reaches SetWait(false).
+                // Any failed read aborts the whole read and ends the wait.
                 if (!_comHandler.GetChannelData(channelData, out strError))
                 {
                     sc = null;
+                    SetWait(false);
                     return false;
                 }
 
@@ -407,6 +407,7 @@ namespace RS232FilterConfigApp
                 ms.Read(bud, 0, (int)bytesToWrite);
                 if (!WriteChunk(bud, addr, operation, out strError))
                 {
+                    SetWait(false);
                     return false;
                 }
 

@@ -130,6 +130,19 @@ namespace comlanmenotelvonia.Tests.RS232
         }
 
         [Fact]
+        public void FailedDeviceAccessEndsTheWait()
+        {
+            using (var form = Form("/tmp/ttyRS232NoBoard"))
+            {
+                Assert.False(form.ReadDeviceData(out _, out var error));
+                Assert.Equal(Cursors.Default, form.Cursor);
+
+                Assert.False(form.WriteToDevice(Config(), out error));
+                Assert.Equal(Cursors.Default, form.Cursor);
+            }
+        }
+
+        [Fact]
         public void SystemLogIsReadInPagesOfSixPerType()
         {
             var log = Path.GetTempFileName();
