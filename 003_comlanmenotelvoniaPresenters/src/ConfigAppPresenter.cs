@@ -166,7 +166,7 @@ namespace com.lanmeno.telvonia.Presenters
         protected bool SaveAs()
         {
             string fileName;
-            if (!View.SelectFileForSave(FileDialogFilter, out fileName))
+            if (!ValidateView() || !View.SelectFileForSave(FileDialogFilter, out fileName))
             {
                 return false;
             }
@@ -200,7 +200,7 @@ namespace com.lanmeno.telvonia.Presenters
         {
             try
             {
-                using (var fileStream = new FileStream(fileName, FileMode.Open))
+                using (var fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                 using (var reader = XmlReader.Create(fileStream))
                 {
                     var model = XMLDeserialize(reader);
@@ -228,17 +228,17 @@ namespace com.lanmeno.telvonia.Presenters
                     Indent = true
                 };
 
-                // FileMode.Create truncates an existing file before the model is read from the
-                // view, so a failure in CopyViewToModel or serialization leaves it empty or
-                // partial.
-                using (var fileStream = new FileStream(fileName, FileMode.Create))
-                using (var writer = XmlWriter.Create(fileStream, settings))
+                // The XML is built in memory and the file is written only once it is complete, so
+                // a failure in CopyViewToModel or serialization leaves an existing file as it was.
+                using (var memoryStream = new MemoryStream())
+                using (var writer = XmlWriter.Create(memoryStream, settings))
                 {
-                    // Validation already ran in Save, but SaveAs reaches here without calling
-                    // ValidateView.
+                    // Validation already ran in Save or SaveAs.
                     var model = CopyViewToModel(View);
 
                     XMLSerialize(writer, model);
+                    writer.Flush();
+                    File.WriteAllBytes(fileName, memoryStream.ToArray());
                     ViewIsModified = false;
                     View.FileName = fileName;
                     SetViewFileState(fileName);
@@ -293,9 +293,6 @@ namespace com.lanmeno.telvonia.Presenters
         }
         protected void SetViewStatus(string status, int timeout = 0)
         {
-            // Every status update clears the modified flag, including the plain "Ready" set when
-            // the view loads.
-            ViewIsModified = false;
             View.Status = status;
 
             if (timeout == 0)
@@ -330,9 +327,8 @@ namespace com.lanmeno.telvonia.Presenters
                 return;
             }
 
-            // The select prompt is a non-empty string, so this check does not catch the prompt
-            // itself being selected.
-            if (string.IsNullOrEmpty(View.SelectedSerialPort))
+            // The select prompt counts as no port.
+            if (string.IsNullOrEmpty(View.SelectedSerialPort) || View.SelectedSerialPort == "== Select ==")
             {
                 View.ShowWarningDialog("Please select a serial port.", null);
                 return;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using com.lanmeno.telvonia.Presenters.AudioDiodeConfig;
 using com.lanmeno.telvonia.Presenters.RGBPanelConfig;
 using com.lanmeno.telvonia.Views.Interfaces.RGBPanel;
 using Moq;
@@ -50,6 +51,26 @@ namespace comlanmenotelvonia.Tests.Presenters
             Assert.Equal(2, view.Object.NumOfChannels);
             Assert.Equal(Tuple.Create<byte, byte, byte>(4, 5, 6), view.Object.GetColor(1));
             view.Verify(v => v.SetViewTitle($"P - Prod Tool v1.0 ({Path.GetFileName(path)})"), Times.Exactly(2));
+        }
+
+        [Fact]
+        public void FailedSaveLeavesTheExistingFileAsItWas()
+        {
+            var view = ToolPresentersTests.AudioView("COM1");
+            new AudioDiodeConfigPresenter(view.Object);
+            // Valid times, but no input interface chosen.
+            view.Object.T = view.Object.T1 = 600;
+            view.Object.Qt = view.Object.Wt = view.Object.Qt1 = view.Object.Wt1 = 60;
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, "<old />");
+            view.Setup(v => v.SelectFileForSave(It.IsAny<string>(), out path)).Returns(true);
+
+            view.Raise(v => v.SaveAsFileEvent += null, EventArgs.Empty);
+
+            var text = File.ReadAllText(path);
+            File.Delete(path);
+            Assert.Equal("<old />", text);
+            view.Verify(v => v.ShowErrorDialog(It.IsAny<string>(), "Error saving file"));
         }
 
         [Fact]

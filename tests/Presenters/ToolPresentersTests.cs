@@ -27,7 +27,7 @@ namespace comlanmenotelvonia.Tests.Presenters
         private delegate bool WriteModel(FlatCableConfigModel model, out string error);
         private delegate bool ReadModel(out byte[] data, out byte checksum, out string error);
 
-        private static Mock<IAudioDiodeConfigView> AudioView(string port)
+        internal static Mock<IAudioDiodeConfigView> AudioView(string port)
         {
             var view = new Mock<IAudioDiodeConfigView>();
             view.SetupAllProperties();
@@ -115,6 +115,44 @@ namespace comlanmenotelvonia.Tests.Presenters
             view.Verify(v => v.ShowErrorDialog(error, "Write error"), Times.Exactly(error == null ? 0 : 1));
         }
 
+        [Fact]
+        public void FlatCableConnectClearsDeviceDataThatCannotBeParsed()
+        {
+            var view = new Mock<IFlatCableOfflineConfigView>();
+            view.SetupAllProperties();
+            view.Object.SelectedSerialPort = "COM1";
+            string error;
+            var available = true;
+            // The checksum matches, but the record ends early.
+            var data = new byte[10];
+            byte checksum = 0;
+            view.Setup(v => v.TryOpen(out error)).Returns(true);
+            view.Setup(v => v.TryCheckDeviceDataAvailability(out available, out error)).Returns(true);
+            view.Setup(v => v.TryReadModelFromDevice(out data, out checksum, out error)).Returns(true);
+            view.Setup(v => v.ShowYesNoDialog(It.IsAny<string>(), It.IsAny<string>())).Returns(true);
+            view.Setup(v => v.TryClearDeviceData(out error)).Returns(true);
+            new FlatCableOfflineConfigPresenter(view.Object);
+
+            view.Raise(v => v.ConnectEvent += null, EventArgs.Empty);
+
+            view.Verify(v => v.TryClearDeviceData(out error));
+            view.Verify(v => v.ShowConnected());
+            Assert.Null(view.Object.ModelDevice);
+        }
+
+        [Fact]
+        public void FlatCablePortRefreshWithNoPortSelectedDisconnects()
+        {
+            var view = new Mock<IFlatCableOfflineConfigView>();
+            view.Setup(v => v.SerialPortNames).Returns(new[] { "COM1" });
+            new FlatCableOfflineConfigPresenter(view.Object);
+
+            view.Raise(v => v.SerialPortRefreshEvent += null, EventArgs.Empty);
+
+            view.Verify(v => v.CloseDevice());
+            view.Verify(v => v.ShowDisconnected());
+        }
+
         private static Mock<IPTTConfigView> PttView(Mock<IBleDevice> ble)
         {
             var view = new Mock<IPTTConfigView>();
@@ -170,6 +208,19 @@ namespace comlanmenotelvonia.Tests.Presenters
         }
 
         [Fact]
+        public void PttDisconnectsAfterDiscoveryDroppedTheDevice()
+        {
+            var ble = new Mock<IBleDevice>();
+            var view = PttView(ble);
+            ble.Raise(b => b.Removed += null, new BTDiscoveryEventArgs(new BTDeviceInfo("dev1", "Button", true, false, false)));
+
+            view.Raise(v => v.Disconnect += null, EventArgs.Empty);
+
+            ble.Verify(b => b.DisconnectAsync());
+            view.Verify(v => v.ShowDisconnected(), Times.Exactly(2));
+        }
+
+        [Fact]
         public void PttSavesConfigurationAsJson()
         {
             var ble = new Mock<IBleDevice>();
@@ -196,22 +247,27 @@ namespace comlanmenotelvonia.Tests.Presenters
             view.Raise(v => v.ViewLoaded += null, EventArgs.Empty);
             view.Object.SelectedSerialPort = "COM1";
             view.Setup(v => v.ShowYesNoDialog(It.IsAny<string>(), It.IsAny<string>())).Returns(true);
+            view.Raise(v => v.ViewModified += null, EventArgs.Empty);
 
             view.Raise(v => v.SaveToDeviceEvent += null, EventArgs.Empty);
 
             Assert.Equal(4, view.Object.NumOfChannels);
             view.Verify(v => v.SaveConfigToDevice("COM1", 134252544, new byte[] { 0xFF, 0, 0, 0, 0xFF, 0, 0, 0, 0xFF, 0x80, 0, 0x80 }));
+            // The edits are on the device but in no file, so a new file still asks to save them.
+            view.Raise(v => v.NewFileEvent += null, EventArgs.Empty);
+            view.Verify(v => v.ShowYesNoCancelDialog(It.IsAny<string>(), It.IsAny<string>()));
         }
 
         [Theory]
-        [InlineData(null)]
-        [InlineData("port busy")]
-        public void Rs232TerminalConnectsThroughView(string failure)
+        [InlineData(null, false)]
+        [InlineData("port busy", true)]
+        [InlineData("port busy", false)]
+        public void Rs232TerminalConnectsThroughView(string failure, bool throws)
         {
             var view = new Mock<IRS232TermConfigView>();
             view.SetupAllProperties();
-            string error;
-            view.Setup(v => v.DoMyWork("COM1", out error)).Returns(() => failure == null ? true : throw new Exception(failure));
+            string error = failure;
+            view.Setup(v => v.DoMyWork("COM1", out error)).Returns(() => failure == null ? true : throws ? throw new Exception(failure) : false);
             new RS232TermPresenter(view.Object);
             view.Raise(v => v.ViewLoaded += null, EventArgs.Empty);
             view.Object.SelectedSerialPort = "COM1";

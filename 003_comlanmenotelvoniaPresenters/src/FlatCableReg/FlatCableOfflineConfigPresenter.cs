@@ -47,7 +47,7 @@ namespace com.lanmeno.telvonia.Presenters.FlatCableReg
         {
             // If the selected port is no longer among the listed ports, the connection is dropped
             // so the device model cannot outlive its port.
-            if (Array.Find<string>(View.SerialPortNames, n => View.SelectedSerialPort.Equals(n)) == null)
+            if (Array.Find<string>(View.SerialPortNames, n => n == View.SelectedSerialPort) == null)
                 Disconnect();
         }
 
@@ -58,15 +58,15 @@ namespace com.lanmeno.telvonia.Presenters.FlatCableReg
 
         private void View_EventEraseDeviceData(object sender, EventArgs e)
         {
-            // Erasing asks for confirmation first. On failure the device is closed, so the view is
-            // never left holding an open port in an unknown state.
+            // Erasing asks for confirmation first. On failure the device is disconnected, so the
+            // view is never left holding an open port in an unknown state.
             if (!View.ShowYesNoDialog("Device data will be erased." + Environment.NewLine + "Sure you want to proceed?", "Device erase"))
                 return;
             string error;
             if (!View.TryClearDeviceData(out error))
             {
                 View.ShowErrorDialog(error, View.SelectedSerialPort + " erase error");
-                View.CloseDevice();
+                Disconnect();
                 return;
             }
             // A null device model marks the device as empty, the same state a fresh clear leaves
@@ -277,14 +277,15 @@ namespace com.lanmeno.telvonia.Presenters.FlatCableReg
                             return;
                         }
 
-                        // If this clear succeeds, modelFromDevice is still the half-filled
-                        // instance from the failed parse, not null.
+                        // The half-filled instance from the failed parse is dropped once the
+                        // device is cleared.
                         if (!View.TryClearDeviceData(out error))
                         {
                             View.ShowErrorDialog(error, View.SelectedSerialPort + " clear error");
                             View.CloseDevice();
                             return; // do nothing
                         }
+                        modelFromDevice = null;
                     }
                 }
             }

@@ -541,8 +541,7 @@ namespace com.lanmeno.telvonia.Presenters.PTTConfig
             // Handlers are detached and the timer is stopped before the awaits, so no callback
             // runs during teardown.
             _view.BleView.Disconnected -= BtManager_Disconnected;
-            // Looked up before the await. UnpairAsync dereferences the result, so this needs the
-            // selected device to still be in _devices.
+            // Looked up before the await. A device no longer in _devices is not unpaired.
             var btDevice = GetBTDeviceInfo(_view.BTSelectedId);
             _connected = false;
             _mainTimer.Stop();
@@ -557,7 +556,10 @@ namespace com.lanmeno.telvonia.Presenters.PTTConfig
             _valueBufferStream = null;
 
             await _view.BleView.DisconnectAsync();
-            await _view.BleView.UnpairAsync(btDevice.Id);
+            if (btDevice != null)
+            {
+                await _view.BleView.UnpairAsync(btDevice.Id);
+            }
 
         }
 

@@ -238,15 +238,17 @@ namespace com.lanmeno.telvonia.Presenters.RS232FilterConfig
                 SetViewStatus("Connected", 2000);
             }
             catch (OperationCanceledException)
-            { }
+            {
+                return;
+            }
             catch (Exception ex)
             {
                 var msg = string.IsNullOrWhiteSpace(View.SelectedSerialPort) ? "Serial port unavailable." : ex.Message;
                 View.ShowErrorDialog(msg, "Connection to device failed");
+                return;
             }
 
-            // The read runs even when the connect failed or was cancelled, so a failed connect can
-            // produce a second error dialog from the load.
+            // The read follows only a connect that succeeded.
             View_LoadFromDeviceEvent(sender, e);
         }
 

@@ -73,9 +73,11 @@ namespace com.lanmeno.telvonia.Presenters.RS232Term
         {
             try
             {
-                // The returned flag and the error text are ignored, so the view shows connected
-                // unless the call throws.
-                ConnectToDevice(View.SelectedSerialPort, out string error);
+                // A refused connection is reported with the view's error text.
+                if (!ConnectToDevice(View.SelectedSerialPort, out string error))
+                {
+                    throw new Exception(error);
+                }
                 View.ShowConnected();
                 SetViewStatus("Connected", 2000);
             }

@@ -344,7 +344,7 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
                 if (!string.IsNullOrEmpty(error) && error.StartsWith(@"Ack Error:"))
                 {
                     // After a password is accepted the read starts over by recursion. Other Ack
-                    // Error codes fall through without a message.
+                    // Error codes are reported as they are.
                     if (int.Parse(error.Split(':')[1]) == COMMAND_WITH_NO_PARAMS)
                     {
                         switch (TrySendPassword())
@@ -360,6 +360,8 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
                             default: throw new Exception("Wrong password.");
                         }
                     }
+                    else
+                        throw new Exception(error);
                 }
                 else
                     throw new Exception(error);
