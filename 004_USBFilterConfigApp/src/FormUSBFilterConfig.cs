@@ -273,9 +273,11 @@ namespace USBFilterConfigApp
 
     public void SetTabRulesDirty(bool value)
     {
-      // A trailing asterisk is removed from the rules tab title if one is present.
+      // A trailing asterisk marks unsaved rules: any old one is removed, and one is added for true.
       if (tabPageRules.Text.EndsWith("*"))
         tabPageRules.Text = tabPageRules.Text.Substring(0, tabPageRules.Text.Length - 1);
+      if (value)
+        tabPageRules.Text += "*";
     }
 
     public bool SelectImportExportFileForSave(string filter, out string filename)

@@ -112,6 +112,22 @@ namespace comlanmenotelvonia.Tests.USB
         }
 
         [Fact]
+        public void RulesTabTitleMarksUnsavedRules()
+        {
+            using (var form = new FormUSBFilterConfig())
+            {
+                var tab = Controls(form).OfType<TabPage>().Single(t => t.Name == "tabPageRules");
+
+                form.SetTabRulesDirty(true);
+                form.SetTabRulesDirty(true);
+                Assert.Equal("Rules*", tab.Text);
+
+                form.SetTabRulesDirty(false);
+                Assert.Equal("Rules", tab.Text);
+            }
+        }
+
+        [Fact]
         public void ConnectSetsPasswordOnNewBoardAndRefusesWrongOne()
         {
             using (StartBoard())
