@@ -22,7 +22,7 @@ echo "LD_PRELOAD=$(bash "$here/build-preload.sh")" >&2
 
 exe="$here/Board/bin/Debug/net48/Board.exe"
 # Rebuilt when a source of the board or of a project it references is newer than the program.
-if [ ! -f "$exe" ] || [ -n "$(find "$here/Board" "$root/001_comlanmenotelvoniaIO" "$root/003_comlanmenotelvoniaPresenters" \
+if [ ! -f "$exe" ] || [ -n "$(find "$here/Board" "$root/comlanmenotelvoniaIO" "$root/comlanmenotelvoniaPresenters" \
         \( -name bin -o -name obj \) -prune -o \( -name '*.cs' -o -name '*.csproj' \) -newer "$exe" -print -quit)" ]; then
     dotnet build "$here/Board/Board.csproj" -nologo -v q >&2
     touch "$exe"
