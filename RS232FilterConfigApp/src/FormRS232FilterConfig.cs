@@ -167,7 +167,7 @@ namespace RS232FilterConfigApp
             TopToolStrip.Items.Add(ToolStripButtonGetLogs);
 
             TopToolStrip.Font = new System.Drawing.Font(TopToolStrip.Font.FontFamily, 10);
-            BottonToolStrip.Font = new System.Drawing.Font(BottonToolStrip.Font.FontFamily, 10);
+            BottomToolStrip.Font = new System.Drawing.Font(BottomToolStrip.Font.FontFamily, 10);
 
             #endregion Добавляем на панели инструментов кнопку Get Logs
 
@@ -197,7 +197,7 @@ namespace RS232FilterConfigApp
             Array.ForEach(new ToolStripItem[] {
                 ToolStripSeparatorFile, ToolStripButtonLoadFromFile, ToolStripButtonSaveToFile, ToolStripMenuItemImport, ToolStripMenuItemExport, ToolStripSeparatorAfterImportExport }, i => i.Visible = true);
 
-            SetToolStripDisplyStyle(ToolStripItemDisplayStyle.Image);
+            SetToolStripDisplayStyle(ToolStripItemDisplayStyle.Image);
 
             #region События
 

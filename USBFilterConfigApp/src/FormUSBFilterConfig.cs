@@ -164,7 +164,7 @@ namespace USBFilterConfigApp
           },
           i => i.Visible = true);
 
-      SetToolStripDisplyStyle(ToolStripItemDisplayStyle.Image);
+      SetToolStripDisplayStyle(ToolStripItemDisplayStyle.Image);
 
       // Set file data.
       Guid = ProductGuid;
@@ -294,7 +294,7 @@ namespace USBFilterConfigApp
           filter, out filename);
     }
 
-    public bool ReadDeviceData(out DPPCongifAdv dt, out string strError)
+    public bool ReadDeviceData(out DPPConfigAdv dt, out string strError)
     {
       if (string.IsNullOrEmpty(SelectedSerialPort))
       {
@@ -332,13 +332,13 @@ namespace USBFilterConfigApp
       }
 
       // FromByteArray always receives the full 1024 bytes, even if the model uses fewer.
-      dt = new DPPCongifAdv();
+      dt = new DPPConfigAdv();
       dt.FromByteArray(buffer);
       strError = null;
       return true;
     }
 
-    public bool WriteToDevice(DPPCongifAdv dpp, out string strError)
+    public bool WriteToDevice(DPPConfigAdv dpp, out string strError)
     {
       if (dpp == null) throw new ArgumentNullException(nameof(dpp));
 

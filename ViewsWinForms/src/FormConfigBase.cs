@@ -32,7 +32,7 @@ namespace Views.WinForms
 
         protected MenuStrip MenuStrip;
         protected ToolStrip TopToolStrip;
-        protected ToolStrip BottonToolStrip;
+        protected ToolStrip BottomToolStrip;
 
         protected ToolStripMenuItem NewToolStripMenuItem;
         protected ToolStripMenuItem OpenToolStripMenuItem;
@@ -260,7 +260,7 @@ namespace Views.WinForms
         /// Sets the display style of the top tool strip buttons. A button without an image keeps
         /// its text.
         /// </summary>
-        public void SetToolStripDisplyStyle(ToolStripItemDisplayStyle style)
+        public void SetToolStripDisplayStyle(ToolStripItemDisplayStyle style)
         {
             foreach (ToolStripItem item in TopToolStrip.Items)
             {
@@ -418,7 +418,7 @@ namespace Views.WinForms
         {
             this.MenuStrip = new MenuStrip();
             this.TopToolStrip = new ToolStrip();
-            this.BottonToolStrip = new ToolStrip();
+            this.BottomToolStrip = new ToolStrip();
             this.fileToolStripMenuItem = new ToolStripMenuItem { Name = "fileToolStripMenuItem", Text = "&File" };
             this.NewToolStripMenuItem = new ToolStripMenuItem { Name = "newToolStripMenuItem", Text = "&New" };
             this.OpenToolStripMenuItem = new ToolStripMenuItem { Name = "openToolStripMenuItem", Text = "&Open..." };
@@ -454,7 +454,7 @@ namespace Views.WinForms
             this.ToolStripLabelFw = new ToolStripLabel { Name = "toolStripLabelFw", Alignment = ToolStripItemAlignment.Right, Text = "FW:", Visible = false };
             this.MenuStrip.SuspendLayout();
             this.TopToolStrip.SuspendLayout();
-            this.BottonToolStrip.SuspendLayout();
+            this.BottomToolStrip.SuspendLayout();
             this.SuspendLayout();
             // 
             // MenuStrip
@@ -498,21 +498,21 @@ namespace Views.WinForms
                 this.ToolStripButtonSaveToFile});
             this.TopToolStrip.Name = "topToolStrip";
             // 
-            // BottonToolStrip
+            // BottomToolStrip
             // 
-            this.BottonToolStrip.Dock = DockStyle.Bottom;
-            this.BottonToolStrip.GripStyle = ToolStripGripStyle.Hidden;
-            this.BottonToolStrip.Items.AddRange(new ToolStripItem[] {
+            this.BottomToolStrip.Dock = DockStyle.Bottom;
+            this.BottomToolStrip.GripStyle = ToolStripGripStyle.Hidden;
+            this.BottomToolStrip.Items.AddRange(new ToolStripItem[] {
                 this.toolStripLabelStatus,
                 this.toolStripProgressBarWait,
                 this.ToolStripTextBoxFw,
                 this.ToolStripLabelFw});
-            this.BottonToolStrip.Name = "bottonToolStrip";
+            this.BottomToolStrip.Name = "bottomToolStrip";
             // 
             // FormConfigBase
             // 
             this.ClientSize = new System.Drawing.Size(800, 500);
-            this.Controls.Add(this.BottonToolStrip);
+            this.Controls.Add(this.BottomToolStrip);
             this.Controls.Add(this.TopToolStrip);
             this.Controls.Add(this.MenuStrip);
             this.MainMenuStrip = this.MenuStrip;
@@ -521,8 +521,8 @@ namespace Views.WinForms
             this.MenuStrip.PerformLayout();
             this.TopToolStrip.ResumeLayout(false);
             this.TopToolStrip.PerformLayout();
-            this.BottonToolStrip.ResumeLayout(false);
-            this.BottonToolStrip.PerformLayout();
+            this.BottomToolStrip.ResumeLayout(false);
+            this.BottomToolStrip.PerformLayout();
             this.ResumeLayout(false);
             this.PerformLayout();
         }

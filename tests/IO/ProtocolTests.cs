@@ -91,7 +91,7 @@ namespace comlanmenotelvonia.Tests.IO
         {
             Assert.Throws<ArgumentNullException>(() => new RawMessage((byte[])null));
             Assert.Throws<ArgumentNullException>(() => new RawMessage((Stream)null));
-            Assert.Throws<ArgumentNullException>(() => new RawMessage(1).Serilaize(null));
+            Assert.Throws<ArgumentNullException>(() => new RawMessage(1).Serialize(null));
             Assert.Throws<ArgumentNullException>(() => new AckMessage((byte[])null));
             Assert.Throws<ArgumentNullException>(() => new AckMessage(1, 0).Serialize(null));
             Assert.Throws<ArgumentNullException>(() => new HwChannelData((byte[])null));

@@ -157,10 +157,10 @@ namespace comlanmenotelvonia.Tests.Presenters
             view.Object.RulesWhiteList = new List<Usb.USBFilterConfigItem> { allow };
 
             view.Raise(v => v.SaveToDeviceEvent += null, EventArgs.Empty);
-            var written = Argument<Usb.DPPCongifAdv>(view, "WriteToDevice").ToByteArray();
+            var written = Argument<Usb.DPPConfigAdv>(view, "WriteToDevice").ToByteArray();
             AssertCrc(written);
 
-            var read = new Usb.DPPCongifAdv();
+            var read = new Usb.DPPConfigAdv();
             read.FromByteArray(written.Concat(Enumerable.Repeat((byte)0, 1024 - written.Length)).ToArray());
             string error;
             view.Setup(v => v.ReadDeviceData(out read, out error)).Returns(true);

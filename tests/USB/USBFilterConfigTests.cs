@@ -25,8 +25,8 @@ namespace comlanmenotelvonia.Tests.USB
     {
         private const string Port = "/tmp/ttyUSBFilterTest";
 
-        private delegate bool Read(out DPPCongifAdv dt, out string error);
-        private delegate bool Write(DPPCongifAdv dpp, out string error);
+        private delegate bool Read(out DPPConfigAdv dt, out string error);
+        private delegate bool Write(DPPConfigAdv dpp, out string error);
 
         private static BoardProcess StartBoard(params string[] more)
         {
@@ -50,10 +50,10 @@ namespace comlanmenotelvonia.Tests.USB
             view.Setup(v => v.TryResetFactorySettings()).Callback(form.TryResetFactorySettings);
             view.Setup(v => v.GetSystemLog()).Returns(form.GetSystemLog);
             view.Setup(v => v.GetFw(It.IsAny<string>())).Returns<string>(form.GetFw);
-            DPPCongifAdv dt;
+            DPPConfigAdv dt;
             string error;
             view.Setup(v => v.ReadDeviceData(out dt, out error)).Returns(new Read(form.ReadDeviceData));
-            view.Setup(v => v.WriteToDevice(It.IsAny<DPPCongifAdv>(), out error)).Returns(new Write(form.WriteToDevice));
+            view.Setup(v => v.WriteToDevice(It.IsAny<DPPConfigAdv>(), out error)).Returns(new Write(form.WriteToDevice));
 
             // The presenter goes on after an awaited web request; without the window's context
             // (Mono posts it to the thread that made the first window) it goes on in the pool.
@@ -256,7 +256,7 @@ namespace comlanmenotelvonia.Tests.USB
             {
                 var view = View(form);
                 Raise(view, v => v.ConnectEvent += null, "pw", "pw", "pw");
-                Assert.True(form.WriteToDevice(new DPPCongifAdv(), out _));
+                Assert.True(form.WriteToDevice(new DPPConfigAdv(), out _));
 
                 view.Raise(v => v.RFDEvent += null, EventArgs.Empty);
 

@@ -68,7 +68,7 @@ namespace com.lanmeno.telvonia.Presenters.PTTConfig
         /// Indexed by the model byte of server info, so a model id of 4 or more is rejected.
         /// </summary>
         private readonly string[] _deviceModels = new string[] { "Parking A", "Parking B", "Car", "Universal" };
-        private const int _valueChangedTimout = 500;
+        private const int _valueChangedTimeout = 500;
         private const int _maxConfReadRetries = 20;
         private int _confReadCount;
         private const int ValueBufferLength = 1024;
@@ -142,7 +142,7 @@ namespace com.lanmeno.telvonia.Presenters.PTTConfig
             SetViewStatus("Discovery started.");
             _view.BTClearDevices();
             _devices.Clear();
-            // These handlers are removed again in DiscovryStop. Starting twice without stopping
+            // These handlers are removed again in DiscoveryStop. Starting twice without stopping
             // adds them a second time.
             _view.BleView.Added     += OnBtManagerAdded;
             _view.BleView.Updated   += OnBtManagerUpdated;
@@ -187,7 +187,7 @@ namespace com.lanmeno.telvonia.Presenters.PTTConfig
             {
                 if (_discovering)
                 {
-                    DiscovryStop();
+                    DiscoveryStop();
                 }
 
                 var btDevice = GetBTDeviceInfo(_view.BTSelectedId);
@@ -347,7 +347,7 @@ namespace com.lanmeno.telvonia.Presenters.PTTConfig
 
             byte[] buffer = _valueBufferStream?.ToArray();
 
-            _configMessage = GetConfiguation(buffer);
+            _configMessage = GetConfiguration(buffer);
 
             if (_configMessage == null)
             {
@@ -587,7 +587,7 @@ namespace com.lanmeno.telvonia.Presenters.PTTConfig
 
         private void OnBtManagerCompleted(object sender, EventArgs e)
         {
-            DiscovryStop();
+            DiscoveryStop();
         }
 
         private void OnBtManagerRemoved(object sender, BTDiscoveryEventArgs e)
@@ -655,11 +655,11 @@ namespace com.lanmeno.telvonia.Presenters.PTTConfig
         //---------------------------------------------------------------------------------------------------
         private void OnDiscoverStop(object sender, EventArgs e)
         {
-            DiscovryStop();
+            DiscoveryStop();
         }
 
         //---------------------------------------------------------------------------------------------------
-        private void DiscovryStop()
+        private void DiscoveryStop()
         {
             _view.BleView.DiscoveryStop();
 
@@ -679,7 +679,7 @@ namespace com.lanmeno.telvonia.Presenters.PTTConfig
             return _devices.FirstOrDefault(d => d.Id == deviceId);
         }
 
-        private PTTConfigMessage GetConfiguation(byte[] buffer)
+        private PTTConfigMessage GetConfiguration(byte[] buffer)
         {
             if(buffer == null)
             {

@@ -175,9 +175,9 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
         /// </summary>
         private void WriteToDevice()
         {
-            var dppCongifAdv = new DPPCongifAdv();
+            var dppConfigAdv = new DPPConfigAdv();
 
-            dppCongifAdv.StFlashHeader.WIncrementalNumber = 1;
+            dppConfigAdv.StFlashHeader.WIncrementalNumber = 1;
 
             for (int i = 0; i < 5; i++)
             {
@@ -185,7 +185,7 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
                 {
                     break;
                 }
-                BuildUsbDeviceFilterParam(dppCongifAdv.ArDPPFilterDeny[i], View.RulesBlackList[i]);
+                BuildUsbDeviceFilterParam(dppConfigAdv.ArDPPFilterDeny[i], View.RulesBlackList[i]);
             }
 
             for (int i = 0; i < 10; i++)
@@ -194,14 +194,14 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
                 {
                     break;
                 }
-                BuildUsbDeviceFilterParam(dppCongifAdv.ArDPPFilterAllow[i], View.RulesWhiteList[i]);
+                BuildUsbDeviceFilterParam(dppConfigAdv.ArDPPFilterAllow[i], View.RulesWhiteList[i]);
             }
 
             // The checksum is set only after all rules are filled; any later change to the
             // structure would leave it stale.
-            dppCongifAdv.StFlashHeader.WCRC = CalcCRC(dppCongifAdv);
+            dppConfigAdv.StFlashHeader.WCRC = CalcCRC(dppConfigAdv);
 
-            if (!View.WriteToDevice(dppCongifAdv, out string error))
+            if (!View.WriteToDevice(dppConfigAdv, out string error))
             {
                 throw new Exception(error);
             }
@@ -251,7 +251,7 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
             // Speed is always written as 0. On reading, a slot whose speed is 0xFF counts as
             // empty, so every slot written here is read back as a rule.
             param.ChDeviceSpeed = 0;
-            param.WChannelMusk = 0;
+            param.WChannelMask = 0;
 
             return param;
         }
@@ -260,7 +260,7 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
         /// Adds the serialized bytes as 16-bit words with wraparound and inverts the sum. With an
         /// odd byte count the last byte is left out.
         /// </summary>
-        private ushort CalcCRC(DPPCongifAdv dpp)
+        private ushort CalcCRC(DPPConfigAdv dpp)
         {
             ushort checkSum = 0;
             byte[] arrByte = dpp.ToByteArray();
@@ -320,7 +320,7 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
                 case VALIDATED: return;
                 case PASSWORD_SET:
 
-                    if (TryNewPassord() == 0)
+                    if (TryNewPassword() == 0)
                         ConnectToDevice();
                     else
                         throw new Exception("Failed to change password.");
@@ -333,7 +333,7 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
 
         private void ReadFromDevice()
         {
-            if (!View.ReadDeviceData(out DPPCongifAdv dppCongifAdv, out string error))
+            if (!View.ReadDeviceData(out DPPConfigAdv dppConfigAdv, out string error))
             {
                 // This code equals WRONG_PASSWORD. It is matched against the number after "Ack
                 // Error:", and a parse failure there throws FormatException.
@@ -351,7 +351,7 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
                         {
                             case 0: ReadFromDevice(); break;
                             case PASSWORD_SET:
-                                if (TryNewPassord() == 0)
+                                if (TryNewPassword() == 0)
                                     ReadFromDevice();
                                 else
                                     throw new Exception("Failed to change password.");
@@ -370,14 +370,14 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
             {
                 var model = new USBFilterConfigModel();
 
-                foreach (UsbDeviceFilterParam param in dppCongifAdv.ArDPPFilterAllow)
+                foreach (UsbDeviceFilterParam param in dppConfigAdv.ArDPPFilterAllow)
                 {
                     // Slots whose speed byte is 0xFF are empty and are skipped.
                     if (param.ChDeviceSpeed != 0xFF)
                         model.WhiteListBackend.Add(CreateUSBFilterConfigItem(param));
                 }
 
-                foreach (UsbDeviceFilterParam param in dppCongifAdv.ArDPPFilterDeny)
+                foreach (UsbDeviceFilterParam param in dppConfigAdv.ArDPPFilterDeny)
                 {
                     if (param.ChDeviceSpeed != 0xFF)
                         model.BlackListBackend.Add(CreateUSBFilterConfigItem(param));
@@ -402,7 +402,7 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
             return View.TrySendPassword();
         }
 
-        private byte TryNewPassord()
+        private byte TryNewPassword()
         {
             if (!View.ShowNewPasswordDialog())
             {

@@ -81,7 +81,7 @@ namespace com.lanmeno.telvonia.IO.Messages.LANNELIASerialProtocol
         /// <summary>
         /// Serialization
         /// </summary>
-        public void Serilaize(Stream s)
+        public void Serialize(Stream s)
         {
             if (s == null)
             {
@@ -98,7 +98,7 @@ namespace com.lanmeno.telvonia.IO.Messages.LANNELIASerialProtocol
         {
             using (var s = new MemoryStream())
             {
-                Serilaize(s);
+                Serialize(s);
                 return s.ToArray();
             }
         }

@@ -4,9 +4,9 @@ using System.Linq;
 namespace com.lanmeno.telvonia.ConfigModels.USBFilter
 {
     /// <summary>
-    /// One rule slot of DPPCongifAdv, 64 little-endian bytes: ArSerialNumber (32 ASCII bytes),
+    /// One rule slot of DPPConfigAdv, 64 little-endian bytes: ArSerialNumber (32 ASCII bytes),
     /// RuleName (20 ASCII bytes), BDeviceClass, BDeviceSubClass, BDeviceProtocol (1 byte each),
-    /// IdVendor, IdProduct, BcdDevice (16-bit each), ChDeviceSpeed (1 byte), WChannelMusk
+    /// IdVendor, IdProduct, BcdDevice (16-bit each), ChDeviceSpeed (1 byte), WChannelMask
     /// (16-bit). A new slot is erased: every byte 0xFF, which reads back as an empty slot.
     /// </summary>
     public class UsbDeviceFilterParam
@@ -24,7 +24,7 @@ namespace com.lanmeno.telvonia.ConfigModels.USBFilter
         public ushort IdProduct { get; set; } = 0xFFFF;
         public ushort BcdDevice { get; set; } = 0xFFFF;
         public byte ChDeviceSpeed { get; set; } = 0xFF;
-        public ushort WChannelMusk { get; set; } = 0xFFFF;
+        public ushort WChannelMask { get; set; } = 0xFFFF;
 
         public void Write(BinaryWriter writer)
         {
@@ -37,7 +37,7 @@ namespace com.lanmeno.telvonia.ConfigModels.USBFilter
             writer.Write(IdProduct);
             writer.Write(BcdDevice);
             writer.Write(ChDeviceSpeed);
-            writer.Write(WChannelMusk);
+            writer.Write(WChannelMask);
         }
 
         public void Read(BinaryReader reader)
@@ -51,7 +51,7 @@ namespace com.lanmeno.telvonia.ConfigModels.USBFilter
             IdProduct = reader.ReadUInt16();
             BcdDevice = reader.ReadUInt16();
             ChDeviceSpeed = reader.ReadByte();
-            WChannelMusk = reader.ReadUInt16();
+            WChannelMask = reader.ReadUInt16();
         }
 
         private static byte[] Erased(int length)

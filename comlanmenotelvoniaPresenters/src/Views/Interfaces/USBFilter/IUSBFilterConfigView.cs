@@ -46,8 +46,8 @@ namespace com.lanmeno.telvonia.Views.Interfaces.USBFilter
         void TryChangePassword();
 
         SystemLogData[] GetSystemLog();
-        bool ReadDeviceData(out DPPCongifAdv dt, out string strError);
-        bool WriteToDevice(DPPCongifAdv dpp, out string strError);
+        bool ReadDeviceData(out DPPConfigAdv dt, out string strError);
+        bool WriteToDevice(DPPConfigAdv dpp, out string strError);
         void TryResetFactorySettings();
     }
 }

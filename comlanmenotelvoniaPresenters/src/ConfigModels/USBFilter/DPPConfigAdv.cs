@@ -9,7 +9,7 @@ namespace com.lanmeno.telvonia.ConfigModels.USBFilter
     /// 324 ten allow rule slots, each slot a 64-byte UsbDeviceFilterParam. The slots of a new
     /// structure are erased (0xFF).
     /// </summary>
-    public class DPPCongifAdv
+    public class DPPConfigAdv
     {
         public const int DenyCount = 5;
         public const int AllowCount = 10;
