@@ -303,18 +303,18 @@ namespace com.lanmeno.telvonia.Presenters
             // Each timed status starts its own timer; a new one does not cancel an earlier one, so
             // an older timer can reset the status to "Ready" before the newer message has shown
             // for its full timeout.
-            var timerInterface =
+            var timer =
                 new System.Timers.Timer(timeout);
 
             // Elapsed runs on a thread-pool thread, so the view's Status setter is called off the
             // UI thread.
-            timerInterface.Elapsed += (s, e) =>
+            timer.Elapsed += (s, e) =>
             {
-                timerInterface.Stop();
+                timer.Stop();
                 View.Status = "Ready";
             };
 
-            timerInterface.Start();
+            timer.Start();
         }
         protected virtual bool ValidateView()
         {

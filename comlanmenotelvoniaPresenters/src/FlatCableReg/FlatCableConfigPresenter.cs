@@ -30,14 +30,14 @@ namespace com.lanmeno.telvonia.Presenters.FlatCableReg
             var userId = view.RegUserId;
             // A new single-shot timer is created for each request. The result is reported from the
             // timer thread.
-            var _timer = new Timer() { Interval = 4000};
-            _timer.Elapsed += (object s, ElapsedEventArgs ee) =>
+            var timer = new Timer() { Interval = 4000};
+            timer.Elapsed += (object s, ElapsedEventArgs ee) =>
             {
-                _timer.Stop();
+                timer.Stop();
                 view.SetProcessResult(false, "Problem with so so so!");
                 return;
             };
-            _timer.Start();
+            timer.Start();
         }
     }
 }

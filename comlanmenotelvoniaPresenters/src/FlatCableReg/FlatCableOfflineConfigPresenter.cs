@@ -47,7 +47,7 @@ namespace com.lanmeno.telvonia.Presenters.FlatCableReg
         {
             // If the selected port is no longer among the listed ports, the connection is dropped
             // so the device model cannot outlive its port.
-            if (Array.Find<string>(View.SerialPortNames, n => n == View.SelectedSerialPort) == null)
+            if (Array.Find(View.SerialPortNames, n => n == View.SelectedSerialPort) == null)
                 Disconnect();
         }
 
@@ -199,9 +199,9 @@ namespace com.lanmeno.telvonia.Presenters.FlatCableReg
 
             // Each failure below closes the device again, so the port is only left open when the
             // method reaches "Connected".
-            bool dataAvailableFlagish;
+            bool dataAvailable;
 
-            if (!View.TryCheckDeviceDataAvailability(out dataAvailableFlagish, out error))
+            if (!View.TryCheckDeviceDataAvailability(out dataAvailable, out error))
             {
                 View.ShowErrorDialog(error, View.SelectedSerialPort + " read error");
                 View.CloseDevice();
@@ -213,7 +213,7 @@ namespace com.lanmeno.telvonia.Presenters.FlatCableReg
             // shows an empty device.
             FlatCableConfigModel modelFromDevice = null; // null means device will be cleared
 
-            if (!dataAvailableFlagish)
+            if (!dataAvailable)
             {
                 // Declining the clear aborts the connection entirely, and the unknown device data
                 // is left untouched.

@@ -269,7 +269,7 @@ namespace com.lanmeno.telvonia.Presenters.PTTConfig
             await _view.BleView.WriteByteAsync(Guid.Parse(_chatEnvHandle), 
                                                Guid.Parse(_charClientEvent), 
                                                _charClientEventConf);
-            _mainTimer.Interval = 500; //ms
+            _mainTimer.Interval = _valueChangedTimeout;
             _mainTimer.AutoReset = false;
             _mainTimer.Elapsed += ConfigTimerFrameElapsedAsync;
             _mainTimer.Start();
@@ -289,7 +289,7 @@ namespace com.lanmeno.telvonia.Presenters.PTTConfig
             _valueBufferStream = new MemoryStream();
             await _view.BleView.SubscribeForNotification(Guid.Parse(_chatServHandle), Guid.Parse(_charUuidRX));
             await _view.BleView.WriteByteAsync(Guid.Parse(_chatEnvHandle), Guid.Parse(_charClientEvent), ConfPacketStart);
-            _mainTimer.Interval = 500; //ms
+            _mainTimer.Interval = _valueChangedTimeout;
             _mainTimer.AutoReset = false;
             _mainTimer.Elapsed += ConfigTimerFrameElapsedAsync;
             _mainTimer.Start();
@@ -695,7 +695,6 @@ namespace com.lanmeno.telvonia.Presenters.PTTConfig
             // padding. Parse errors return null, so the caller keeps polling.
             byte[] synch = new byte[buffer.Length];
             Array.Copy(buffer, index, synch, 0, buffer.Length - index);
-            var str = Encoding.ASCII.GetString(synch);
             try
             {
                 var m = JSonMessage.FromJson<PTTConfigMessage>(synch);
@@ -715,8 +714,7 @@ namespace com.lanmeno.telvonia.Presenters.PTTConfig
         {
             // The raw value is scaled by 2.4/41260, taken from 0.6, and multiplied by 4.36. For
             // example, raw 0 gives 2.616 V, which is 42 percent.
-            var refValue = 4.36 * (0.6 - rawValue / 41260.0 * 2.4);
-            return refValue;
+            return 4.36 * (0.6 - rawValue / 41260.0 * 2.4);
         }
         private static int CalcPercentage(double voltage)
         {

@@ -115,8 +115,7 @@ namespace com.lanmeno.telvonia.Presenters.RGBPanelConfig
 
         private void OnSaveToDevice(object sender, EventArgs e)
         {
-            // The numeric argument is passed through to the base SaveToDevice as is.
-            SaveToDevice(134252544);
+            SaveToDevice(0x08008800);
         }
 
         private void OnDisconnect(object sender, EventArgs e)

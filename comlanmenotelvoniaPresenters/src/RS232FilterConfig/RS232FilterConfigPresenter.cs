@@ -5,7 +5,6 @@ using com.lanmeno.telvonia.Views.Interfaces.RS232Filter;
 using System;
 using System.Data;
 using System.Linq;
-using DataTable = System.Data.DataTable;
 
 namespace com.lanmeno.telvonia.Presenters.RS232FilterConfig
 {
@@ -43,9 +42,9 @@ namespace com.lanmeno.telvonia.Presenters.RS232FilterConfig
         {
             // If the selected port is no longer listed, the device is treated as unplugged before
             // the base class refreshes the list.
-            string invalidPort = View.SelectedSerialPort;
+            string selectedPort = View.SelectedSerialPort;
 
-            if (Array.IndexOf(View.SerialPortNames, invalidPort) == -1)
+            if (Array.IndexOf(View.SerialPortNames, selectedPort) == -1)
             {
                 // Disconnect event
                 View.ShowDisconnected();
@@ -111,21 +110,21 @@ namespace com.lanmeno.telvonia.Presenters.RS232FilterConfig
 
             var dataTable = CreateLogDataSource();
 
-            foreach (var saved in logs)
+            foreach (var log in logs)
             {
-                foreach (var gotRule in saved.LogEvents)
+                foreach (var logEvent in log.LogEvents)
                 {
                     var dataRow = dataTable.NewRow();
 
-                    dataRow[0] = gotRule.EventDateTime;
+                    dataRow[0] = logEvent.EventDateTime;
                     // LogType 0 is shown as "Critical" and every other value as "Info".
-                    dataRow[1] = saved.LogType == 0 ? "Critical" : "Info";
+                    dataRow[1] = log.LogType == 0 ? "Critical" : "Info";
                     // Event ids outside EnumLogEvents keep a hex label, so id 10 shows as
                     // "Unspecified (0x0A)".
-                    var ev = string.Format("Unspecified (0x{0:X2})", gotRule.EventId);
-                    if (Enum.IsDefined(typeof(EnumLogEvents), (int)gotRule.EventId))
+                    var ev = string.Format("Unspecified (0x{0:X2})", logEvent.EventId);
+                    if (Enum.IsDefined(typeof(EnumLogEvents), (int)logEvent.EventId))
                     {
-                        ev = ((EnumLogEvents)(int)gotRule.EventId).GetDescription() ?? "";
+                        ev = ((EnumLogEvents)logEvent.EventId).GetDescription() ?? "";
                     }
                     dataRow[2] = ev;
 
@@ -218,9 +217,7 @@ namespace com.lanmeno.telvonia.Presenters.RS232FilterConfig
                 sum += BitConverter.ToUInt16(rawData, 2 * i);
             }
 
-            ushort result = (ushort)~sum;
-
-            return result;
+            return (ushort)~sum;
         }
 
         private void View_ConnectEvent(object sender, EventArgs e)
@@ -231,7 +228,7 @@ namespace com.lanmeno.telvonia.Presenters.RS232FilterConfig
                 var fwAndType = View.GetFw(View.SelectedSerialPort);
 
                 View.Firmware = fwAndType.fw;
-                View.DeviceType = (Views.Interfaces.RS232Filter.DeviceTypes)fwAndType.deviceType;
+                View.DeviceType = (DeviceTypes)fwAndType.deviceType;
 
                 View.ShowConnected();
 
@@ -260,15 +257,15 @@ namespace com.lanmeno.telvonia.Presenters.RS232FilterConfig
         {
             // A read that fails with an empty error message returns quietly and leaves the view
             // unchanged.
-            if (!View.ReadDeviceData(out var gotFirmware, out var errorMsg))
+            if (!View.ReadDeviceData(out var sc, out var errorMsg))
             {
                 if (!string.IsNullOrEmpty(errorMsg))
                     throw new Exception(errorMsg);
             }
             else
             {
-                var theModel = new RS232FilterConfigModel(gotFirmware);
-                CopyModelToView(theModel, View);
+                var model = new RS232FilterConfigModel(sc);
+                CopyModelToView(model, View);
                 ViewIsModified = false;
                 // An empty file state marks the shown rules as coming from the device, not from a
                 // file.
@@ -363,7 +360,7 @@ namespace com.lanmeno.telvonia.Presenters.RS232FilterConfig
 
             view.ConfigType = model.ConfigType;
             view.ConfigSize = model.ConfigSize;
-            view.CBR = ((SettingsBaudRates)(int)model.CBR).GetDescription();
+            view.CBR = ((SettingsBaudRates)model.CBR).GetDescription();
             view.KeepAlive = model.KeepAlive;
             view.KeepAliveOut = model.KeepAliveDE;
             view.RulesBlackList = model.BlackListBackend;
@@ -378,7 +375,7 @@ namespace com.lanmeno.telvonia.Presenters.RS232FilterConfig
             model.ConfigSize = view.ConfigSize;
             // CBR crosses the view as the enum description text and is stored as the numeric enum
             // value.
-            model.CBR = (ushort)(int)EnumUtil.GetValueFromDescription<SettingsBaudRates>((string)view.CBR);
+            model.CBR = (ushort)EnumUtil.GetValueFromDescription<SettingsBaudRates>(view.CBR);
             model.KeepAlive = (int)view.KeepAlive;
             model.KeepAliveDE = (int)view.KeepAliveOut;
 

@@ -29,8 +29,8 @@ namespace com.lanmeno.telvonia.Presenters.RS232Term
 
         protected override void OnSerialPortRefresh(object sender, EventArgs e)
         {
-            var temp = View.SelectedSerialPort;
-            if (Array.IndexOf(View.SerialPortNames, temp) == -1)
+            var selectedPort = View.SelectedSerialPort;
+            if (Array.IndexOf(View.SerialPortNames, selectedPort) == -1)
             {
                 View.ShowDisconnected();
             }

@@ -39,10 +39,10 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
 
         protected override void OnSerialPortRefresh(object sender, EventArgs e)
         {
-            var temp = View.SelectedSerialPort;
+            var selectedPort = View.SelectedSerialPort;
             // If the selected port has disappeared from the current port list, the view is
             // switched to disconnected before the base class refreshes the list.
-            if (Array.IndexOf(View.SerialPortNames, temp) == -1)
+            if (Array.IndexOf(View.SerialPortNames, selectedPort) == -1)
             {
                 View.ShowDisconnected();
             }
@@ -55,8 +55,8 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
             View.SetViewTitle(View.PublisherShort + " - " + View.ProductTitle + " " + View.ToolTitle + " v" + View.Version);
             // The USB ID file is looked up before any device handler is attached, so a slow
             // network delays the whole setup; on any failure the bundled file name comes back.
-            string temp = await GetUsbIdFilenameAsync();
-            View.SetUsbIds(new Toolkit.Usbids.UsbIds(temp, View.UsbClassFilename));
+            string usbIdFilename = await GetUsbIdFilenameAsync();
+            View.SetUsbIds(new Toolkit.Usbids.UsbIds(usbIdFilename, View.UsbClassFilename));
 
             View.SaveToDeviceEvent += View_SaveToDeviceEvent;
             View.LoadFromDeviceEvent += View_LoadFromDeviceEvent;
@@ -179,7 +179,7 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
 
             dppConfigAdv.StFlashHeader.WIncrementalNumber = 1;
 
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < DPPConfigAdv.DenyCount; i++)
             {
                 if (i >= View.RulesBlackList.Count)
                 {
@@ -188,7 +188,7 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
                 BuildUsbDeviceFilterParam(dppConfigAdv.ArDPPFilterDeny[i], View.RulesBlackList[i]);
             }
 
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < DPPConfigAdv.AllowCount; i++)
             {
                 if (i >= View.RulesWhiteList.Count)
                 {
@@ -268,8 +268,7 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
             {
                 checkSum += BitConverter.ToUInt16(arrByte, 2 * i);
             }
-            checkSum = (ushort)~checkSum;
-            return checkSum;
+            return (ushort)~checkSum;
         }
 
         private void View_DisconnectEvent(object sender, EventArgs e)
@@ -545,9 +544,9 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
             string usbIdsUrl = "http://www.linux-usb.org/usb.ids";
             // A HEAD request gives the remote size. A cached copy is reused only when its length
             // matches that size exactly; otherwise a new copy is downloaded.
-            long usbdIdLenght = await GetContentLengthAsync(usbIdsUrl);
+            long usbIdsLength = await GetContentLengthAsync(usbIdsUrl);
 
-            if (usbdIdLenght > -1)
+            if (usbIdsLength > -1)
             {
                 // The cache folder sits under the shared application data folder; if it cannot be
                 // created, the bundled file is used.
@@ -569,7 +568,7 @@ namespace com.lanmeno.telvonia.Presenters.USBFilterConfig
                 if (File.Exists(cachedUsbIdFilename))
                 {
                     var info = new FileInfo(cachedUsbIdFilename);
-                    if (info.Length == usbdIdLenght)
+                    if (info.Length == usbIdsLength)
                     {
                         return cachedUsbIdFilename;
                     }
