@@ -42,7 +42,7 @@ namespace RS232FilterConfigApp
 
         public event EventHandler EventGetLogs;
 
-        public ushort ConfigType { get; set; } = 0xBB;
+        public ushort ConfigType { get; set; } = RS232FilterConfigModel.DefaultConfigType;
         public ushort ConfigSize { get; set; }
 
         #region IRS232FilterConfigView
@@ -160,9 +160,7 @@ namespace RS232FilterConfigApp
             ToolStripButtonGetLogs.Click += (s, e) => EventGetLogs?.Invoke(this, EventArgs.Empty);
             ToolStripSeparatorGetLogs1 = new ToolStripSeparator();
 
-            // This index is overwritten before it is ever read. The button is appended at the end
-            // of the tool strip, not placed next to Save.
-            var index = TopToolStrip.Items.IndexOfKey("toolStripButtonSaveToDevice");
+            // The button is appended at the end of the tool strip, not placed next to Save.
             TopToolStrip.Items.Add(ToolStripSeparatorGetLogs1);
             TopToolStrip.Items.Add(ToolStripButtonGetLogs);
 
@@ -179,14 +177,14 @@ namespace RS232FilterConfigApp
             ToolStripMenuItemGetLogs.Click += (s, e) => EventGetLogs?.Invoke(this, EventArgs.Empty);
             ToolStripSeparatorGetLogs2 = new ToolStripSeparator();
 
-            var item0 = (MenuStrip.Items["deviceToolStripMenuItem"] as ToolStripMenuItem).DropDown.Items;
-            index = item0.IndexOfKey("toolStripSeparatorAdmin");
+            var items = (MenuStrip.Items["deviceToolStripMenuItem"] as ToolStripMenuItem).DropDown.Items;
+            var index = items.IndexOfKey("toolStripSeparatorAdmin");
             // If the admin separator is missing from the Device menu, the Get Logs item and its
             // separator are never added.
             if (index >= 0)
             {
-                item0.Insert(index + 1, ToolStripMenuItemGetLogs);
-                item0.Insert(index + 2, ToolStripSeparatorGetLogs2);
+                items.Insert(index + 1, ToolStripMenuItemGetLogs);
+                items.Insert(index + 2, ToolStripSeparatorGetLogs2);
             }
 
             #endregion Добавляем в меню Device пункт Get Logs
@@ -251,7 +249,6 @@ namespace RS232FilterConfigApp
                     NewToolStripMenuItem, OpenToolStripMenuItem, ToolStripSeparatorSave, SaveToolStripMenuItem, SaveAsToolStripMenuItem, ToolStripSeparatorImpExp }, i => i.Visible = false);
 
                 OpenToolStripMenuItem.Enabled = true;
-                NewToolStripMenuItem.Enabled = true;
                 NewToolStripMenuItem.Enabled = true;
                 SaveToolStripMenuItem.Enabled = true;
                 SaveAsToolStripMenuItem.Enabled = true;
@@ -327,21 +324,21 @@ namespace RS232FilterConfigApp
             // The config is read as 32 blocks of 32 bytes, 1024 bytes in all. The address moves by
             // 32 per block, from 0x8008000 to 0x80083E0 for the last block.
             var onceDataSize = 32U;
-            var nRetry = 32U;
+            var nBlocks = 32U;
             // The buffer size is fixed, so FromByteArray always gets 1024 bytes, whatever
             // ConfigSize holds.
-            var cr = new byte[onceDataSize * nRetry];
+            var configData = new byte[onceDataSize * nBlocks];
             var nDataCount = 0U;
 
             var channelData = new GetData
             {
                 UiAddress = 0x8008000,
-                UcChannelNmb = 0x0
+                UcChannelNmb = (byte)ChannelNumber.CHANNEL_CONFIG_FW
             };
 
             _comHandler.PortName = SelectedSerialPort;
 
-            for (var i = 0; i < nRetry; i++)
+            for (var i = 0; i < nBlocks; i++)
             {
                 // Any failed read aborts the whole read and ends the wait.
                 if (!_comHandler.GetChannelData(channelData, out strError))
@@ -352,13 +349,13 @@ namespace RS232FilterConfigApp
                 }
 
                 //заголовок не считаем, только конфигурацию
-                Array.Copy(channelData.PucDataRow, 5, cr, nDataCount, onceDataSize);
+                Array.Copy(channelData.PucDataRow, 5, configData, nDataCount, onceDataSize);
                 nDataCount += onceDataSize;
                 channelData.UiAddress += onceDataSize;
             }
 
             sc = new SCConfigAdv();
-            sc.FromByteArray(cr);
+            sc.FromByteArray(configData);
 
             strError = null;
 
@@ -376,17 +373,17 @@ namespace RS232FilterConfigApp
 
             SetWait(true);
             strError = null;
-            var pBud = sc.ToByteArray();
+            var configData = sc.ToByteArray();
             _comHandler.PortName = SelectedSerialPort;
 
             //сам конфиг идет с адреса 0x8008000
             var addr = 0x8008000U;
             const uint packSize = 0x100U;
 
-            var ms = new System.IO.MemoryStream(pBud);
+            var ms = new System.IO.MemoryStream(configData);
 
             //аттрибут первой операции erase on start
-            byte operation = 0x03;
+            byte operation = (byte)(OperationType.INIT | OperationType.OVERWRITE);
             var dataleft = (uint)(ms.Length - ms.Position);
             // An empty ToByteArray result skips the loop, so nothing is sent to the device and the
             // method returns true.
@@ -395,23 +392,23 @@ namespace RS232FilterConfigApp
                 // The buffer is always 256 bytes and WriteChunk sends its full length. A short
                 // final chunk therefore goes out zero-padded to 256, while the address still moves
                 // by a full 256.
-                var bud = new byte[packSize];
+                var chunk = new byte[packSize];
                 var bytesToWrite = packSize;
 
                 if (dataleft <= packSize)
                 {
-                    operation |= 0x04;
+                    operation |= (byte)OperationType.LAST;
                     bytesToWrite = dataleft;
                 }
 
-                ms.Read(bud, 0, (int)bytesToWrite);
-                if (!WriteChunk(bud, addr, operation, out strError))
+                ms.Read(chunk, 0, (int)bytesToWrite);
+                if (!WriteChunk(chunk, addr, operation, out strError))
                 {
                     SetWait(false);
                     return false;
                 }
 
-                operation = 0x02;
+                operation = (byte)OperationType.OVERWRITE;
 
                 dataleft = (uint)(ms.Length - ms.Position);
 
@@ -427,16 +424,16 @@ namespace RS232FilterConfigApp
         /// This turns any exception from SetChannelData into a false return plus a message, so
         /// WriteToDevice can stop at the first failed chunk.
         /// </summary>
-        bool WriteChunk(byte[] pBud, uint address, byte operation, out string strError)
+        bool WriteChunk(byte[] data, uint address, byte operation, out string strError)
         {
             strError = null;
             var channelData = new ChannelFlashData
             {
                 COperation = operation,
-                UcChannel = 0,
+                UcChannel = (byte)ChannelNumber.CHANNEL_CONFIG_FW,
                 UiAddress = address,
-                Data = pBud,
-                UiDataSize = (uint)pBud.Length
+                Data = data,
+                UiDataSize = (uint)data.Length
             };
             try
             {
@@ -465,7 +462,7 @@ namespace RS232FilterConfigApp
             {
                 SetWait(true);
 
-                var sld = new List<SystemLogData>();
+                var logList = new List<SystemLogData>();
 
                 _comHandler.PortName = SelectedSerialPort;
 
@@ -481,10 +478,10 @@ namespace RS232FilterConfigApp
 
                 // The counts come from the SystemLogInform reply, so they must be parsed before
                 // any log pages are requested.
-                GetSystemLog((byte)SystemLogType.Critical, (Int32)logInform.NumberOfCriticalLogs, sld);
-                GetSystemLog((byte)SystemLogType.nonCritical, (Int32)logInform.NumberOfNonCriticalLogs, sld);
+                GetSystemLog((byte)SystemLogType.Critical, logInform.NumberOfCriticalLogs, logList);
+                GetSystemLog((byte)SystemLogType.nonCritical, logInform.NumberOfNonCriticalLogs, logList);
 
-                return sld.ToArray();
+                return logList.ToArray();
             }
             finally
             {
@@ -496,16 +493,15 @@ namespace RS232FilterConfigApp
 
         void GetSystemLog(byte logType, Int32 numberOfLogs, List<SystemLogData> logList)
         {
-            var nol = numberOfLogs;
             var startLogNumber = 1;
             // A zero or negative count sends no requests. Each reply is parsed into a single
             // SystemLogData and added as one list item.
-            while (nol > 0)
+            while (numberOfLogs > 0)
             {
                 // The device is asked for at most 6 entries per request, with 1-based numbering.
                 // For 14 logs the requests are (1,6), (7,6) and (13,2). StartedLogNumber is cast
                 // to byte, so numbering wraps after 255.
-                var number = nol > 6 ? 6 : nol;
+                var number = numberOfLogs > SystemLogData.MaxEvents ? SystemLogData.MaxEvents : numberOfLogs;
                 var data = new SystemLogReq
                 {
                     LogType = logType,
@@ -521,7 +517,7 @@ namespace RS232FilterConfigApp
 
                 logList.Add(sysLog);
 
-                nol -= number;
+                numberOfLogs -= number;
                 startLogNumber += number;
             }
         }

@@ -119,7 +119,6 @@ namespace USBFilterConfigApp
         EventGetLogs?.Invoke(this, EventArgs.Empty);
       };
       ToolStripSeparatorGetLogs1 = new ToolStripSeparator();
-      var index = TopToolStrip.Items.IndexOfKey("toolStripButtonSaveToDevice");
       // The separator and button are appended at the end of the top tool strip.
       TopToolStrip.Items.Add(ToolStripSeparatorGetLogs1);
       TopToolStrip.Items.Add(ToolStripButtonGetLogs);
@@ -135,7 +134,7 @@ namespace USBFilterConfigApp
       ToolStripSeparatorGetLogs2 = new ToolStripSeparator();
       var items = (MenuStrip.Items["deviceToolStripMenuItem"]
         as ToolStripMenuItem).DropDown.Items;
-      index = items.IndexOfKey("toolStripSeparatorAdmin");
+      var index = items.IndexOfKey("toolStripSeparatorAdmin");
       // The menu item and its separator are added only when the admin separator exists; otherwise
       // the menu has no Get Logs entry.
       if (index >= 0)
@@ -184,7 +183,7 @@ namespace USBFilterConfigApp
       };
     }
 
-    public void SetUsbIds(com.lanmeno.telvonia.Toolkit.Usbids.UsbIds value)
+    public void SetUsbIds(UsbIds value)
     {
       ctrlBlackRulesEditor.SetUsbIds(value);
       ctrlWhiteRulesEditor.SetUsbIds(value);
@@ -226,7 +225,6 @@ namespace USBFilterConfigApp
             i => i.Visible = false);
 
         OpenToolStripMenuItem.Enabled = true;
-        NewToolStripMenuItem.Enabled = true;
         NewToolStripMenuItem.Enabled = true;
         SaveToolStripMenuItem.Enabled = true;
         SaveAsToolStripMenuItem.Enabled = true;
@@ -344,49 +342,49 @@ namespace USBFilterConfigApp
 
       strError = null;
 
-      var dtConfigArry = dpp.ToByteArray();
+      var configData = dpp.ToByteArray();
 
       _comHandler.PortName = SelectedSerialPort;
       uint address = 0x08100000;
       // Each flash write carries a 256-byte chunk, and the address advances by 256 per chunk.
       uint size = 0x100;  // 256 BUD
-      var dtMinorArry = new MemoryStream(dtConfigArry);
+      var stream = new MemoryStream(configData);
 
       // The first chunk is flagged INIT and every later chunk OVERWRITE; the chunk that reaches
       // the end also gets LAST. A single chunk is therefore sent as INIT with LAST. For 1000
       // bytes, four chunks go out with 256, 256, 256 and 232 bytes of data.
       byte operation = (byte)OperationType.INIT;
-      uint SizeToWrite = (uint)(dtMinorArry.Length - dtMinorArry.Position);
+      uint sizeToWrite = (uint)(stream.Length - stream.Position);
 
       // An empty image skips the loop, writes nothing and still returns true.
-      while (SizeToWrite > 0)
+      while (sizeToWrite > 0)
       {
         // The buffer is always 256 bytes, so a short final chunk is zero-padded and still sent
         // with a data size of 256.
-        byte[] bBud = new byte[size];
+        byte[] chunk = new byte[size];
         uint toRead = size;
 
-        if (SizeToWrite <= size)
+        if (sizeToWrite <= size)
         {
           operation |= (byte)OperationType.LAST;
-          toRead = SizeToWrite;
+          toRead = sizeToWrite;
         }
 
-        var _ = dtMinorArry.Read(bBud, 0, (int)toRead);
+        stream.Read(chunk, 0, (int)toRead);
         // The first failing chunk stops the upload; chunks already written stay on the device.
-        if (!WriteChunk(bBud, address, operation, out strError))
+        if (!WriteChunk(chunk, address, operation, out strError))
         {
           return false;
         }
 
         operation = (byte)OperationType.OVERWRITE;
-        SizeToWrite = (uint)(dtMinorArry.Length - dtMinorArry.Position);
+        sizeToWrite = (uint)(stream.Length - stream.Position);
         address += size;
       }
       return true;
     }
 
-    private bool WriteChunk(byte[] pBud, UInt32 address, byte operation, out string strError)
+    private bool WriteChunk(byte[] data, UInt32 address, byte operation, out string strError)
     {
       strError = null;
       var cd = new ChannelFlashData
@@ -394,8 +392,8 @@ namespace USBFilterConfigApp
         COperation = operation,
         UcChannel = (byte)ChannelNumber.CHANNEL_CONFIG_FW,
         UiAddress = address,
-        Data = pBud,
-        UiDataSize = (UInt32)pBud.Length
+        Data = data,
+        UiDataSize = (UInt32)data.Length
       };
       // Transport exceptions are turned into the error string, so callers only see a false result.
       try
@@ -435,8 +433,8 @@ namespace USBFilterConfigApp
 
         // Critical logs (type 0) are read before non-critical logs (type 1), so the list keeps
         // that order.
-        GetSystemLog(0, (int)inform.NumberOfCriticalLogs, logList);
-        GetSystemLog(1, (int)inform.NumberOfNonCriticalLogs, logList);
+        GetSystemLog(0, inform.NumberOfCriticalLogs, logList);
+        GetSystemLog(1, inform.NumberOfNonCriticalLogs, logList);
         return logList.ToArray();
       }
       finally
@@ -457,7 +455,7 @@ namespace USBFilterConfigApp
 
       while (restToRead > 0)
       {
-        int numberToRead = (restToRead > 6 ? 6 : restToRead);
+        int numberToRead = (restToRead > SystemLogData.MaxEvents ? SystemLogData.MaxEvents : restToRead);
         var logRequest = new SystemLogReq
         {
           LogType = logType,
@@ -566,8 +564,7 @@ namespace USBFilterConfigApp
             {
                 // The BSTR holds two-byte Unicode characters, so the
                 // byte offset is twice the character offset.
-                var c = Marshal.ReadByte(bstr + (i * 2));
-                pswd[i] = c;
+                pswd[i] = Marshal.ReadByte(bstr + (i * 2));
             }
 
             _comHandler.PortName = SelectedSerialPort;
