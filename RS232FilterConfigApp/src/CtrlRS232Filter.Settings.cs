@@ -116,27 +116,27 @@ namespace RS232FilterConfigApp
         }
         public void ShowDisconnected()
         {
-            UnRegistHandlers();
+            UnregisterHandlers();
             // Unchecking shrinks the range to 0..0, which forces the value to 0 and raises
             // ValueChanged. The handlers are detached so a disconnect never reports a
             // modification.
             chbKeepalive.Checked = false;
             chbOutKeepalive.Checked = false;
             cmbBaudRate.SelectedIndex = -1;
-            RegistHandlers();
+            RegisterHandlers();
         }
 
         #endregion
 
         #region Private methods
 
-        private void UnRegistHandlers()
+        private void UnregisterHandlers()
         {
             cmbBaudRate.SelectedIndexChanged -= cmbBaudRate_SelectedIndexChanged;
             numOutKeepalive.ValueChanged -= numOutKeepalive_ValueChanged;
             numKeepalive.ValueChanged -= numKeepalive_ValueChanged;
         }
-        private void RegistHandlers()
+        private void RegisterHandlers()
         {
             cmbBaudRate.SelectedIndexChanged += cmbBaudRate_SelectedIndexChanged;
             numOutKeepalive.ValueChanged += numOutKeepalive_ValueChanged;
