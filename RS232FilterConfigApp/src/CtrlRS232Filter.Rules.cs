@@ -90,6 +90,7 @@ namespace RS232FilterConfigApp
 
         private void SetEditable(bool editable)
         {
+            dgvRules.CurrentCell = null;
             dgvRules.ReadOnly = !editable;
             dgvRules.AllowUserToAddRows = editable;
             dgvRules.AllowUserToDeleteRows = editable;
