@@ -65,7 +65,12 @@ namespace RS232FilterConfigApp
         public object DataSourceLogs
         {
             get => bindingSourceLogs.DataSource;
-            set => bindingSourceLogs.DataSource = value;
+            set
+            {
+                bindingSourceLogs.DataSource = value;
+                dataGridViewLogs.DataSource = null;
+                dataGridViewLogs.DataSource = bindingSourceLogs;
+            }
         }
 
         [Browsable(false)]

@@ -60,7 +60,12 @@ namespace USBFilterConfigApp
     public object DataSourceLogs
     {
       get { return bindingSourceLogs.DataSource; }
-      set { bindingSourceLogs.DataSource = value; }
+      set
+      {
+        bindingSourceLogs.DataSource = value;
+        dataGridViewLogs.DataSource = null;
+        dataGridViewLogs.DataSource = bindingSourceLogs;
+      }
     }
 
     [Browsable(false)]

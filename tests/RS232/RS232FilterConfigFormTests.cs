@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -157,6 +158,27 @@ namespace comlanmenotelvonia.Tests.RS232
                 Assert.Equal(new DateTime(2024, 5, 1, 8, 9, 0), pages[2].LogEvents[1].EventDateTime);
             }
             File.Delete(log);
+        }
+
+        [Fact]
+        public void LogsSetAfterTheLogsTabWasOpenedFillEveryColumn()
+        {
+            var logs = new DataTable();
+            logs.Columns.AddRange(new[] { new DataColumn("Timestamp", typeof(DateTime)), new DataColumn("LogType"), new DataColumn("Event") });
+            logs.Rows.Add(new DateTime(2024, 5, 1, 8, 0, 0), "Critical", "Configuration CRC error");
+            using (var form = Form())
+            {
+                form.Show();
+                form.DeviceType = DeviceTypes.RS232FilterConfigurator;
+                form.SelectTabLogs();
+                form.SelectTabRules();
+
+                form.DataSourceLogs = logs;
+                form.SelectTabLogs();
+
+                var row = All(form).OfType<DataGridView>().Single(g => g.Name == "dataGridViewLogs").Rows[0];
+                Assert.Equal(logs.Rows[0].ItemArray, row.Cells.Cast<DataGridViewCell>().Skip(1).Select(c => c.Value));
+            }
         }
 
         [Fact]

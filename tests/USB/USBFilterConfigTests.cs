@@ -230,6 +230,26 @@ namespace comlanmenotelvonia.Tests.USB
         }
 
         [Fact]
+        public void LogsSetAfterTheLogsTabWasOpenedFillEveryColumn()
+        {
+            var logs = new DataTable();
+            logs.Columns.AddRange(new[] { new DataColumn("Timestamp", typeof(DateTime)), new DataColumn("LogType"), new DataColumn("Event") });
+            logs.Rows.Add(new DateTime(2024, 5, 1, 8, 0, 0), "Critical", "Configuration CRC error");
+            using (var form = new FormUSBFilterConfig())
+            {
+                form.Show();
+                form.SelectTabLogs();
+                form.SelectTabsRules();
+
+                form.DataSourceLogs = logs;
+                form.SelectTabLogs();
+
+                var row = Controls(form).OfType<DataGridView>().Single(g => g.Name == "dataGridViewLogs").Rows[0];
+                Assert.Equal(logs.Rows[0].ItemArray, row.Cells.Cast<DataGridViewCell>().Skip(1).Select(c => c.Value));
+            }
+        }
+
+        [Fact]
         public void ChangePasswordChecksOldOneAndNewOneConnects()
         {
             using (StartBoard())
