@@ -90,7 +90,9 @@ namespace RS232FilterConfigApp
 
         private void SetEditable(bool editable)
         {
+            dgvRules.UserDeletedRow -= dgvRules_UserDeletedRow;
             dgvRules.CurrentCell = null;
+            dgvRules.UserDeletedRow += dgvRules_UserDeletedRow;
             dgvRules.ReadOnly = !editable;
             dgvRules.AllowUserToAddRows = editable;
             dgvRules.AllowUserToDeleteRows = editable;

@@ -29,13 +29,17 @@ namespace comlanmenotelvonia.Tests.RS232
                 grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[0];
                 var rules = new List<RS232FilterConfigRule> { new RS232FilterConfigRule { Name = "x" }, new RS232FilterConfigRule { Name = "y" } };
 
+                var modified = 0;
+                editor.ViewModified += (sender, e) => modified++;
                 editor.ShowDisconnected();
+                var modifiedWhileDisconnecting = modified;
                 editor.Rules = rules;
                 editor.ShowСonnected();
                 var shown = string.Join(",", editor.Rules.Select(r => r.Name));
                 editor.Rules = rules;
 
                 Assert.Equal("x,y;x,y", shown + ";" + string.Join(",", editor.Rules.Select(r => r.Name)));
+                Assert.Equal(0, modifiedWhileDisconnecting);
             }
         }
     }
